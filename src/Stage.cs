@@ -1,0 +1,5 @@
+using UnityEngine;
+
+//ステージブロックのコンポーネント
+public class Stage : MonoBehaviour {
+}
