@@ -114,7 +114,7 @@ namespace UnityEngine {
 	public class Transform : Component {
 		public Vector3 localScale = Vector3.one;
 		internal Vector3 local;
-		internal Transform parent;
+		public Transform parent { get; internal set; }
 		internal List<Transform> children = new List<Transform>();
 
 		public Vector3 position {
@@ -133,6 +133,8 @@ namespace UnityEngine {
 		}
 
 		public Transform GetChild(int index) => children[index];
+
+		public int childCount => children.Count;
 
 		internal override Component Copy(GameObject owner) {
 			Transform copy = (Transform)base.Copy(owner);
