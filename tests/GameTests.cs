@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -292,5 +294,52 @@ public class GameTests {
 		Assert.True(ControllerPlayer.player_gps > at);
 		Do("key Escape", "OnClick_EscapeEnd");
 		Assert.True(Engine.quit);
+	}
+
+	static string FreePort(){
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return "http://127.0.0.1:" + port;
+	}
+
+	[Fact]
+	public void RankingRegistersOnceAndShowsEachLevel(){
+		string server = FreePort();
+		RankingServer.Start(new Uri(server).Port);
+		Environment.SetEnvironmentVariable("WWW_SERVER", server);
+		PlayerPrefs.SetInt("scoreeasy", 300);
+		Assert.Contains("RankingLevel", Do("OnClick_Ranking", "wait 3"));
+		string first = PlayerPrefs.GetString("playerid", null);
+		string screen = Do("OnClick_RankigEASY");
+		Assert.Contains("MyRank \"1位 300\"", screen);
+		Assert.Contains("Rank1 \"300\"", screen);
+		Assert.Contains("Rank2 \"0\"", screen);
+		Assert.Contains("[level2]", Do("OnClick_RankigNext"));
+		Assert.Contains("[level1]", Do("OnClick_RankigPrev"));
+		Assert.Contains("[level3]", Do("OnClick_RankigPrev"));
+		Assert.Contains("RankingLevel", Do("OnClick_RankigReturn"));
+		Assert.Contains("Startui", Do("OnClick_RankingClose"));
+		PlayerPrefs.SetInt("scoreeasy", 200);
+		Do("OnClick_Ranking", "wait 3");
+		Assert.Equal(first, PlayerPrefs.GetString("playerid", null));
+		//別のプレイヤーは最初のプレイヤーと比べて順位が付く
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetInt("scoreeasy", 100);
+		Do("OnClick_RankigReturn", "OnClick_RankingClose", "OnClick_Ranking", "wait 3");
+		Assert.NotEqual(first, PlayerPrefs.GetString("playerid", null));
+		screen = Do("OnClick_RankigEASY");
+		Assert.Contains("MyRank \"2位 100\"", screen);
+		Assert.Contains("Rank2 \"100\"", screen);
+	}
+
+	[Fact]
+	public void RankingWithoutNetworkOrServerShowsItsDialog(){
+		Assert.Contains("NotConnect", Do("OnClick_Ranking"));
+		Assert.DoesNotContain("NotConnect", Do("OnClick_Dialog_NoNetWork"));
+		Environment.SetEnvironmentVariable("WWW_SERVER", FreePort());
+		Assert.Contains("NetErrorConnect", Do("OnClick_Ranking"));
+		Assert.DoesNotContain("NetErrorConnect", Do("OnClick_Dialog_NetWork_Error"));
 	}
 }
