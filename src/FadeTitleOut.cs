@@ -10,7 +10,11 @@ public class FadeTitleOut : MonoBehaviour {
 		alfa += Time.deltaTime * 2;
 		GetComponent<Image>().color = new Color(0, 0, 0, alfa);
 		if (alfa >= 1){
-			SceneManager.LoadScene("Game");
+			SceneManager.LoadScene(Scene());
 		}
+	}
+
+	protected virtual string Scene(){
+		return "Game";
 	}
 }

@@ -76,8 +76,12 @@ namespace UnityEngine {
 		internal static List<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
 		internal static void Call(Component c, string name, object value = null) {
+			//基底クラスの非公開メソッドも探す
 			if (!methods.TryGetValue((c.GetType(), name), out MethodInfo m)) {
-				methods[(c.GetType(), name)] = m = c.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+				for (Type t = c.GetType(); m == null && t != null; t = t.BaseType) {
+					m = t.GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				}
+				methods[(c.GetType(), name)] = m;
 			}
 			m?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { value }, null);
 		}
