@@ -51,7 +51,6 @@ namespace UnityEngine {
 				}
 			}
 			contacts = now;
-			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += Time.deltaTime;
 			key = null;
 			if (loading != null) {
@@ -101,7 +100,6 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's sound, animation, sprites and UI: they keep their values, and
 // sound tells on the console what it plays.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine {
 
@@ -13,26 +14,17 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1;
-		public bool isPlaying { get; private set; }
 
-		public void Play() {
-			isPlaying = true;
-			Console.WriteLine("sound: play " + clip.name);
-		}
-
-		public void Stop() {
-			isPlaying = false;
-			Console.WriteLine("sound: stop " + clip.name);
-		}
+		public void Play() { Console.WriteLine("sound: play " + clip.name); }
+		public void Stop() { Console.WriteLine("sound: stop " + clip.name); }
 
 		public void PlayOneShot(AudioClip shot) { Console.WriteLine("sound: " + shot.name); }
 	}
 
 	public class Animator : Behaviour {
-		readonly System.Collections.Generic.Dictionary<string, bool> values = new System.Collections.Generic.Dictionary<string, bool>();
+		readonly Dictionary<string, bool> values = new Dictionary<string, bool>();
 
 		public void SetBool(string name, bool value) { values[name] = value; }
-		public bool GetBool(string name) => values.TryGetValue(name, out bool value) && value;
 	}
 
 	public class SpriteRenderer : Component {
