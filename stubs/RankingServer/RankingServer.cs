@@ -40,7 +40,7 @@ public static class RankingServer {
 			switch (context.Request.Url.AbsolutePath){
 			//新しいプレイヤーを登録する
 			case "/player_entry.php":
-				string id = "player" + (best.Count + 1);
+				string id = Guid.NewGuid().ToString("N");
 				best[id] = new int[3];
 				answer = new[] { new { USERID = id } };
 				break;
