@@ -40,7 +40,7 @@ public class ControllerPlayer : MonoBehaviour {
 
 	//捕捉データ
 	private float player_x;											//プレイヤーの横軸の座標格納
-	private string actiton;											//左右移動時にプレイヤーの移動先のポジションを代入する
+	private string action;											//左右移動時にプレイヤーの移動先のポジションを代入する
 
 	//実際のジャンプ時間を決めるための数値
 	private float START_TIME, END_TIME, JUMP_TIME, TIME;				//ジャンプ時間を決めるためのもの
@@ -131,57 +131,57 @@ public class ControllerPlayer : MonoBehaviour {
 
 							// ジャンプ平均を取る計算
 							distance = (int)(AVESUM_GPS / COUNT * 100) / 100f;
-							float velocity;
+							float gravity_adjust;
 							//ギャップが1mより離れていたら
 							if (distance < (JUMP - 0.10f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = -1.5f;
+								gravity_adjust = -1.5f;
 							}
 
 							//ギャップが0.8mより離れていたら
 							else if (distance < (JUMP - 0.05f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = -1.2f;
+								gravity_adjust = -1.2f;
 							}
 
 							//ギャップが0.7mより離れていたら
 							else if (distance < (JUMP - 0.02f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = -0.1f;
+								gravity_adjust = -0.1f;
 							}	
 
 							//ギャップが2.5mより超えていたら
 							else if (distance > (JUMP + 0.20f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = 3.0f;
+								gravity_adjust = 3.0f;
 							}
 
 							//ギャップが1.5mより超えていたら
 							else if (distance > (JUMP + 0.10f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = 1.5f;
+								gravity_adjust = 1.5f;
 							}
 
 							//ギャップが1.3mより超えていたら
 							else if (distance > (JUMP + 0.05f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = 1.2f;
+								gravity_adjust = 1.2f;
 							}
 
 							//ギャップが1.1mより超えていたら
 							else if (distance > (JUMP + 0.02f)) {
 								//飛べないので調整する・キャラクターが変な跳躍をする
-								velocity = 0.1f;
+								gravity_adjust = 0.1f;
 							}
 
 							//ギャップがジャンプ中に2.8m以内だったら
 							else {
-								velocity = 0.0f;
+								gravity_adjust = 0.0f;
 							}
 
 
 							//重力の設定
-							gravity += velocity;
+							gravity += gravity_adjust;
 						}
 					}
 				}
@@ -191,14 +191,14 @@ public class ControllerPlayer : MonoBehaviour {
 	//プレイヤーの動きを制御する関数
 	private void Move () {
 		//プレイヤーを左か右に動かすアニメーション処理
-		switch (actiton) {
+		switch (action) {
 		case "right":
 			player_x += speed / 0.95f * Time.deltaTime;
 			//プレイヤーの現在地をチェックして、ずれを補正する。
 			if (player_x > player_pos) {
 				player_x = player_pos;
 				flag_move = true;
-				actiton = "";
+				action = "";
 			}
 			break;
 		case "left":
@@ -207,7 +207,7 @@ public class ControllerPlayer : MonoBehaviour {
 			if (player_x < player_pos) {
 				player_x = player_pos;
 				flag_move = true;
-				actiton = "";
+				action = "";
 			}
 			break;
 		case "jump":
@@ -341,7 +341,7 @@ public class ControllerPlayer : MonoBehaviour {
 				//プレイヤーが動けるかどうか フラグ
 				if (player_x < 1 && flag_move == true) {
 					//プレイヤーの左右のボタンで、変数に代入してプレイヤーに送る。
-					actiton = act;
+					action = act;
 					//座標を右に１増やす
 					player_pos ++;
 					//移動しているのでフラグを修正
@@ -355,7 +355,7 @@ public class ControllerPlayer : MonoBehaviour {
 				//プレイヤーが動けるかどうか フラグ
 				if (player_x > -1 && flag_move == true) {
 					//プレイヤーの左右のボタンで、変数に代入してプレイヤーに送る。
-					actiton = act;
+					action = act;
 					//座標を左に１減らす
 					player_pos --;
 					//移動しているのでフラグを修正
