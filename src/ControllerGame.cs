@@ -64,7 +64,7 @@ public class ControllerGame : MonoBehaviour {
 	private NumberLap 			numlap_class;
 	private SoundBgm 			soundbgm_class;
 	private SoundSe 			soundse_class;
-	private Image 			result_calss;
+	private Image 			result_alfa;
 	private Image 			gameover_alfa;
 	private AdMob 				admob_class;
 
@@ -149,7 +149,7 @@ public class ControllerGame : MonoBehaviour {
 		numlap_class     = lapui.GetComponent<NumberLap>();
 		soundbgm_class 	 = soundbgmobj.GetComponent<SoundBgm>();
 		soundse_class 	 = soundseobj.GetComponent<SoundSe>();
-		result_calss     = faderesultobj.GetComponent<Image>(); 
+		result_alfa      = faderesultobj.GetComponent<Image>(); 
 		gameover_alfa    = gameoverobj.GetComponent<Image>(); 
 		admob_class      = admobobj.GetComponent<AdMob>();
 
@@ -173,7 +173,7 @@ public class ControllerGame : MonoBehaviour {
 		//ステージを50ブロック分生成する（無限ループにならないように回数を決めておく）
 		for (int i = 0; i <= 50; i++){
 			//プールの切れ端からStage情報を取得
-			Stage stage = StagePool<Stage>.Create();
+			StagePool<Stage>.Create();
 			//ステージの数をカウントして、変数に代入
 			stagecount++;
 		}
@@ -448,7 +448,7 @@ public class ControllerGame : MonoBehaviour {
 				alfa_result = 0.625f;
 			}
 
-			result_calss.color = new Color(0, 0, 0, alfa_result);
+			result_alfa.color = new Color(0, 0, 0, alfa_result);
 		}
 	}
 
@@ -464,10 +464,8 @@ public class ControllerGame : MonoBehaviour {
 		string hi_score = string.Empty;
 		// Each difficulty level has its own PlayerPrefs key. Any other level leaves the key as an
 		// empty string.
-		int lev = CreateEnemy.gamelevel;
-
 		//難易度によってデータの保存先を変更する
-		switch (lev) {
+		switch (CreateEnemy.gamelevel) {
 		case 1:
 			hi_score = "scoreeasy";
 			break;
@@ -720,10 +718,10 @@ public class ControllerGame : MonoBehaviour {
 
 				//現在の縦サイズで割って、半分
 				//例：1080 / 2 + 3 = 543
-				float mainui_size = UI_WIDTH / 2 + BB_SIZE / 2;
+				float bar_pos = UI_WIDTH / 2 + BB_SIZE / 2;
 
 				//１オブジェクト目の黒帯の生成と、キャンバスに適応させる
-				backobj = Instantiate(backpanel, new Vector2(mainui_size + 5 ,0), Quaternion.identity);
+				backobj = Instantiate(backpanel, new Vector2(bar_pos + 5 ,0), Quaternion.identity);
 				rt = backobj.GetComponent(typeof(RectTransform)) as RectTransform;
 				rt.transform.SetParent(mainui.transform, false);
 				//黒いパネルの大きさを例：１秒を４５と比べて生成する
@@ -731,7 +729,7 @@ public class ControllerGame : MonoBehaviour {
 				rt.sizeDelta = new Vector2(BB_SIZE + 10 , UI_HEIGHT + 10);
 
 				//２オブジェクト目の黒帯の生成と、キャンバスに適応させる
-				backobj = Instantiate(backpanel, new Vector2(-mainui_size - 5, 0), Quaternion.identity);
+				backobj = Instantiate(backpanel, new Vector2(-bar_pos - 5, 0), Quaternion.identity);
 				rt = backobj.GetComponent(typeof(RectTransform)) as RectTransform;
 				//キャンバスの子要素にしいて、いろいろ適応させる（)
 				rt.transform.SetParent(mainui.transform, false);
@@ -754,10 +752,10 @@ public class ControllerGame : MonoBehaviour {
 
 				//現在の縦のサイズで割って、半分にする
 				//例：5.5 / 2 + 960 = 1025
-				float mainui_size = UI_HEIGHT / 2 + BB_SIZE / 2;   
+				float bar_pos = UI_HEIGHT / 2 + BB_SIZE / 2;   
 
 				//１オブジェクト目の黒帯の生成と、キャンバスに適応させる
-				backobj = Instantiate(backpanel, new Vector2(0, mainui_size + 5), Quaternion.identity);
+				backobj = Instantiate(backpanel, new Vector2(0, bar_pos + 5), Quaternion.identity);
 				rt = backobj.GetComponent(typeof(RectTransform)) as RectTransform;
 				rt.transform.SetParent(mainui.transform, false);
 				//黒いパネルの大きさを例：１秒を４５と比べて生成する
@@ -765,7 +763,7 @@ public class ControllerGame : MonoBehaviour {
 				rt.sizeDelta = new Vector2(UI_WIDTH + 10, BB_SIZE + 10);
 
 				//２オブジェクト目の黒帯の生成と、キャンバスに適応させる
-				backobj = Instantiate(backpanel, new Vector2(0, -mainui_size - 5), Quaternion.identity);
+				backobj = Instantiate(backpanel, new Vector2(0, -bar_pos - 5), Quaternion.identity);
 				rt = backobj.GetComponent(typeof(RectTransform)) as RectTransform;
 				//キャンバスの子要素にしいて、いろいろ適応させる（)
 				rt.transform.SetParent(mainui.transform, false);
