@@ -129,19 +129,19 @@ public class ControllerTitle : MonoBehaviour {
 
         if (hiscoreeasy == -1)
         {
-            hiscoreeasy = PlayerPrefs.GetInt("scoreeasy", default(int));
+            hiscoreeasy = PlayerPrefs.GetInt("scoreeasy", 0);
             hiscore_class[0].View(hiscoreeasy);
         }
 
         if (hiscorenormal == -1)
         {
-            hiscorenormal = PlayerPrefs.GetInt("scorenormal", default(int));
+            hiscorenormal = PlayerPrefs.GetInt("scorenormal", 0);
             hiscore_class[1].View(hiscorenormal);
         }
 
         if (hiscorehard == -1)
         {
-            hiscorehard = PlayerPrefs.GetInt("scorehard", default(int));
+            hiscorehard = PlayerPrefs.GetInt("scorehard", 0);
             hiscore_class[2].View(hiscorehard);
         }
 
@@ -392,9 +392,9 @@ public class ControllerTitle : MonoBehaviour {
             }
         }
 
-        int scoreeasy = PlayerPrefs.GetInt("scoreeasy", default(int));
-        int scorenormal = PlayerPrefs.GetInt("scorenormal", default(int));
-        int scorehard = PlayerPrefs.GetInt("scorehard", default(int));
+        int scoreeasy = PlayerPrefs.GetInt("scoreeasy", 0);
+        int scorenormal = PlayerPrefs.GetInt("scorenormal", 0);
+        int scorehard = PlayerPrefs.GetInt("scorehard", 0);
         form.AddField("id", playerid);
         form.AddField("easy", scoreeasy);
         form.AddField("normal", scorenormal);
@@ -494,9 +494,9 @@ public class ControllerTitle : MonoBehaviour {
 
     void Black_Bar() {
         if (UI_SCALER != SP_SCALER) {                                                                       // 端末UIスケールがUIスケールと異なった場合生成
-            Vector2 ui_scale = backui.GetComponent<RectTransform>().sizeDelta;
+            Vector2 ui_size = backui.GetComponent<RectTransform>().sizeDelta;
             if (UI_SCALER > SP_SCALER) {                                                                    // 左右に黒帯
-                float vert_black = Math.Abs(ui_scale.x - UI_WIDTH) / 2;
+                float vert_black = Math.Abs(ui_size.x - UI_WIDTH) / 2;
                 float xpos = UI_WIDTH / 2 + vert_black / 2;                                                 // 配置座標位置
                 backobj = Instantiate(backpanel, new Vector2(xpos + 5, 0), Quaternion.identity);
                 rt = backobj.GetComponent(typeof(RectTransform)) as RectTransform;
@@ -507,7 +507,7 @@ public class ControllerTitle : MonoBehaviour {
                 rt.transform.SetParent(backui.transform, false);
                 rt.sizeDelta = new Vector2(vert_black + 10, UI_HEIGHT + 10);
             } else {                                                                                        // 上と下に黒帯
-                float hori_black = Math.Abs(ui_scale.y - UI_HEIGHT) / 2;
+                float hori_black = Math.Abs(ui_size.y - UI_HEIGHT) / 2;
                 float ypos = UI_HEIGHT / 2 + hori_black / 2;                                                 // 配置座標位置
                 backobj = Instantiate(backpanel, new Vector2(0, ypos + 5), Quaternion.identity);
                 rt = backobj.GetComponent(typeof(RectTransform)) as RectTransform;
