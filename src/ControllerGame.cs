@@ -103,7 +103,7 @@ public class ControllerGame : MonoBehaviour {
 	/// Start can draw fresh blocks from it.
 	/// </summary>
 	private void Awake(){
-		//ListにProjectのStageの数だけ入れておくx
+		//ListにProjectのStageの数だけ入れておく
 		StagePool <Stage>.SetObjecteasy (stageeasy);
 		StagePool <Stage>.SetObjectnormal (stagenormal);
 		StagePool <Stage>.SetObjecthard (stagehard);

@@ -194,7 +194,7 @@ public class ControllerTitle : MonoBehaviour {
         UI_title.SetActive(false);
     }
 
-    public void OnClick_Howto_Next()                                                                        // ゲーム説明透明展望
+    public void OnClick_Howto_Next()                                                                        // ゲーム説明次へ
     {
         soundse_class.SeSystemTap();
         howtopage++;
@@ -205,7 +205,7 @@ public class ControllerTitle : MonoBehaviour {
         UI_howto.transform.GetChild(0).GetComponent<Image>().sprite = howtoimage[howtopage];
     }
 
-    public void OnClick_Howto_Prev()                                                                         // ゲーム説明透明背景
+    public void OnClick_Howto_Prev()                                                                         // ゲーム説明前へ
     {
         soundse_class.SeSystemTap();
         howtopage--;
@@ -302,7 +302,7 @@ public class ControllerTitle : MonoBehaviour {
         UI_rankingdata.SetActive(false);
     }
 
-    public void OnClick_RankigNext()                                                                        // ランキング透明展望
+    public void OnClick_RankigNext()                                                                        // ランキング次へ
     {
         ranklevel++;
         if (ranklevel == 3)
@@ -312,7 +312,7 @@ public class ControllerTitle : MonoBehaviour {
         Rankingview(ranklevel);
     }
 
-    public void OnClick_RankigPrev()                                                                         // ランキング透明背景
+    public void OnClick_RankigPrev()                                                                         // ランキング前へ
     {
         ranklevel--;
         if (ranklevel == -1)
